@@ -150,7 +150,7 @@ namespace CrossPromo
         {
             m_isDownloading = true;
 
-            WWW www = new WWW(m_jsonURL);
+            using WWW www = new WWW(m_jsonURL);
             Debug.Log("cross promo : try to load json ");
 
             yield return www;
@@ -196,7 +196,7 @@ namespace CrossPromo
                 if (!File.Exists(Path.Combine(Application.persistentDataPath, url)))
                 {
                     Texture2D downloadImage = new Texture2D(1, 1);
-                    WWW www = new WWW(iconData[iii].img);
+                    using WWW www = new WWW(iconData[iii].img);
                     Debug.Log("cross promo : Load Icon " + storedIconData + " " + iii + " - fileName : " + fileName);
                     yield return www;
 
@@ -204,6 +204,7 @@ namespace CrossPromo
                     {
                         www.LoadImageIntoTexture(downloadImage);
                         File.WriteAllBytes(Path.Combine(Application.persistentDataPath, url), downloadImage.EncodeToPNG());
+                        Destroy(downloadImage);
                     }
                     else
                     {

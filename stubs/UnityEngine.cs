@@ -31,6 +31,10 @@ namespace UnityEngine
             {
             }
         }
+
+        public static void Destroy(object obj)
+        {
+        }
     }
 
     public static class Application
@@ -43,7 +47,7 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         public byte[] bytes;
         public string error = string.Empty;
@@ -62,6 +66,10 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
+
+        public void Dispose()
+        {
+        }
     }
 
     public class Texture2D

@@ -13,7 +13,6 @@ public class CrossPromoTests
     private CrossPromoPersister m_persister;
     private CrossPromoManager m_manager;
 
-    // Serves each image, its name as its content, and a promo JSON naming them, as file:// URLs.
     private string Promo(string[] banners, params string[] popups)
     {
         string Icons(string[] names) => string.Join(",", names.Select(name => "{\"img\":\"" + Serve(name, name) + "\"}"));
