@@ -159,10 +159,9 @@ namespace CrossPromo
             {
                 Debug.Log("cross promo : load json  success");
 
-                byte[] bytes = www.bytes;
-                string decompress = Encoding.UTF8.GetString(bytes);
+                string json = Encoding.UTF8.GetString(www.bytes);
 
-                if (m_persister.SetDownloadedData(decompress))
+                if (m_persister.SetDownloadedData(json))
                     DownloadImages(m_persister.DownloadedData()); //do non-branch task that are time-consuming
                 else
                     m_isDownloading = false;
