@@ -184,7 +184,7 @@ namespace CrossPromo
             for (int iii = 0; iii < iconData.Count; iii++)
             {
                 string fileName = CrossPromoUtils.GetFileName(iconData[iii].img);
-                var url = "crosspromo/" + fileName;
+                var path = m_folderName + "/" + fileName;
 
                 if (!m_isDifferentVersion)
                 {
@@ -192,7 +192,7 @@ namespace CrossPromo
                         m_isDifferentVersion = true;
                 }
 
-                if (!File.Exists(Path.Combine(Application.persistentDataPath, url)))
+                if (!File.Exists(Path.Combine(Application.persistentDataPath, path)))
                 {
                     Texture2D downloadImage = new Texture2D(1, 1);
                     using WWW www = new WWW(iconData[iii].img);
@@ -202,7 +202,7 @@ namespace CrossPromo
                     if (string.IsNullOrEmpty(www.error))
                     {
                         www.LoadImageIntoTexture(downloadImage);
-                        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, url), downloadImage.EncodeToPNG());
+                        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, path), downloadImage.EncodeToPNG());
                         Destroy(downloadImage);
                     }
                     else
